@@ -94,14 +94,11 @@ public static class Scene {
 		}
 		foreach (Rigidbody body in Live().Select(g => g.GetComponent<Rigidbody>()).Where(b => b))
 			body.gameObject.transform.position += body.velocity * deltaTime;
-		GameObject[] live = Live();
-		foreach (GameObject a in live)
-			foreach (GameObject b in live) {
-				Collider ca = a.GetComponent<Collider>(), cb = b.GetComponent<Collider>();
-				float reach = ca && cb ? ca.radius + cb.radius : 0;
-				if (a != b && (a.transform.position - b.transform.position).sqrMagnitude < reach * reach)
-					foreach (MonoBehaviour behaviour in Behaviours(a)) Send(behaviour, "OnTriggerStay", cb);
-			}
+		Collider[] colliders = Live().Select(g => g.GetComponent<Collider>()).Where(c => c).ToArray();
+		foreach (Collider a in colliders)
+			foreach (Collider b in colliders)
+				if (a != b && (a.gameObject.transform.position - b.gameObject.transform.position).sqrMagnitude < (a.radius + b.radius) * (a.radius + b.radius))
+					foreach (MonoBehaviour behaviour in Behaviours(a.gameObject)) Send(behaviour, "OnTriggerStay", b);
 		GL.vertices.Clear();
 		foreach (MonoBehaviour behaviour in Live().SelectMany(Behaviours)) Send(behaviour, "OnPostRender");
 	}
