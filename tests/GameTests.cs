@@ -78,14 +78,15 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void ChargingTheClosestJerkPoliceDestroysThePlayer() {
+	public void ChargingTheClosestJerkPoliceDestroysItAndTheNextIsTargeted() {
 		Start(3, i => Noise(0.5f));
 		Run(1 / 60f);
 		GameObject jerk = Spawn("JerkPolice", new Vector3(0, 1.9f, 0));
-		RunUntil(() => Music.target);
-		Assert.Same(jerk, Music.target);
-		Run(0.1f);
-		Assert.Null(Player);
+		RunUntil(() => !jerk);
+		Assert.False(jerk);
+		Assert.NotNull(Player);
+		Run(1 / 60f);
+		Assert.True(Music.target && Music.target != jerk);
 	}
 
 	[Fact]

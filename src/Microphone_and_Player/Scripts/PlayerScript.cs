@@ -42,7 +42,7 @@ public class PlayerScript : MonoBehaviour {
 			BrutalMusic brutalObj = GameObject.Find("brutal").GetComponent<BrutalMusic>();
 			if (brutalObj.beingBrutal && (brutalObj.target == collider.gameObject))
 			{
-				Destroy (gameObject);
+				Destroy (collider.gameObject);
 			}
 		}
 	}
