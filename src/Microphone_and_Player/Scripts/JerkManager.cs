@@ -11,10 +11,10 @@ public class JerkManager : MonoBehaviour {
 
 		for(int i=0; i<0; i++)
 		{
-			GameObject slug = (GameObject) Instantiate(Resources.Load("JerkPolice"));
+			GameObject jerk = (GameObject) Instantiate(Resources.Load("JerkPolice"));
 			float y = Random.Range(-4.4f,4.4f);
 			float x = Random.Range(-11.5f,11.5f);
-			slug.transform.position = new Vector3(x, 1.9f, y);
+			jerk.transform.position = new Vector3(x, 1.9f, y);
 			timeToCreate = Time.time + Random.Range(1,randTime);
 		}
 	}
@@ -22,9 +22,9 @@ public class JerkManager : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if(Time.time > timeToCreate) {
-			GameObject slug = (GameObject) Instantiate(Resources.Load("JerkPolice"));
+			GameObject jerk = (GameObject) Instantiate(Resources.Load("JerkPolice"));
 			float y = Random.Range(-4.4f,4.4f);
-			slug.transform.position = new Vector3(-11.5f, 1.9f, y);
+			jerk.transform.position = new Vector3(-11.5f, 1.9f, y);
 			timeToCreate = Time.time + 2*randTime;
 		}
 	}
