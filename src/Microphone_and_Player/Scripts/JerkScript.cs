@@ -2,12 +2,12 @@ using UnityEngine;
 
 public class JerkScript : MonoBehaviour {
 
-	float slugSpeed = 0.5f;
+	float jerkSpeed = 0.5f;
 
 	// Use this for initialization
 	void Start () {
 		
-		slugSpeed = Random.Range(slugSpeed - 0.1f, slugSpeed + 0.1f);
+		jerkSpeed = Random.Range(jerkSpeed - 0.1f, jerkSpeed + 0.1f);
 		SetSpeed();
 	}
 	
@@ -17,6 +17,6 @@ public class JerkScript : MonoBehaviour {
 	}
 
 	void SetSpeed() {
-		rigidbody.velocity = new Vector3(slugSpeed, 0, 0);
+		rigidbody.velocity = new Vector3(jerkSpeed, 0, 0);
 	}
 }
