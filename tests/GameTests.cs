@@ -5,7 +5,7 @@ using NAudio.Wave;
 using UnityEngine;
 using Xunit;
 
-// The game's jobs, run through the example's scene and the stand-in's frames; one class, so they run one after another.
+// The game, played through the example's scene and the stand-in's frames; one class, so the tests run one after another.
 public class GameTests {
 	static readonly Vector3 origin = new Vector3(0, 2.2f, 0);
 	static System.Random random = new System.Random(1);
